@@ -1,0 +1,7 @@
+// When a PickupHolder emits its pickups.
+public enum EmittingType
+{
+    byTimer,
+    onCollision,
+    onDestruction
+}
