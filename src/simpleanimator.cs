@@ -64,7 +64,7 @@ public class SimpleAnimator : MonoBehaviour
     public virtual void ChangeMovement(int chMovement)
     {
         if (currentMovement != chMovement)
-            cycle = movements[currentMovement].cycles;
+            cycle = movements[chMovement].cycles;
         currentMovement = chMovement;
         // For example, cycleTime 2 at Time.time 10 ends the step at 12.
         movements[currentMovement].endTime = Time.time + movements[currentMovement].cycleTime;

@@ -216,6 +216,7 @@ public class SimpleAnimatorTests : SceneTest
         SimpleAnimator forever = Animate(Move(0, 1, 0, 0), Move(1, 0, 0, -1));
         SimpleAnimator stops = Animate(Move(1, 0, 0, 1), Move(-1, 0, 0, 1));
         SimpleAnimator wraps = Animate(Move(1, 0, 0, 1), Move(-1, 0, 0, 1));
+        SimpleAnimator byOwnCycles = Animate(Move(1, 0, 0, 1), Move(0, 1, 0, 3));
         wraps.cycled = true;
 
         Run(5);
@@ -224,5 +225,7 @@ public class SimpleAnimatorTests : SceneTest
         AssertAt(new Vector3(3.75f, 0, 0), forever);
         AssertAt(new Vector3(-0.5f, 0, 0), stops);
         AssertAt(new Vector3(1, 0, 0), wraps);
+        // The second movement plays 1 + 3 times, by its own cycles.
+        AssertAt(new Vector3(1, 3, 0), byOwnCycles);
     }
 }
