@@ -173,7 +173,7 @@ namespace UnityEngine
         public static void Quit()
         {
             scene.ForEach(obj => obj.SendMessage("OnApplicationQuit", null));
-            scene.ForEach(obj => obj.doomed = true);
+            scene.ForEach(Object.Destroy);
             Sweep();
         }
 
