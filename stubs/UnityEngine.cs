@@ -92,8 +92,8 @@ namespace UnityEngine
         // Turns forward (+z) toward the point.
         public void LookAt(Vector3 worldPosition)
         {
-            Vector3 d = worldPosition - position;
-            rotation.value = System.Numerics.Quaternion.CreateFromYawPitchRoll(MathF.Atan2(d.x, d.z), -MathF.Atan2(d.y, MathF.Sqrt(d.x * d.x + d.z * d.z)), 0);
+            System.Numerics.Vector3 d = worldPosition.numerics - position.numerics;
+            rotation.value = System.Numerics.Quaternion.CreateFromYawPitchRoll(MathF.Atan2(d.X, d.Z), -MathF.Atan2(d.Y, MathF.Sqrt(d.X * d.X + d.Z * d.Z)), 0);
         }
 
         // Moves in local space.
@@ -124,7 +124,6 @@ namespace UnityEngine
         public static float Distance(Vector3 a, Vector3 b) => System.Numerics.Vector3.Distance(a.numerics, b.numerics);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
@@ -143,9 +142,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random random = new System.Random();
-
-        public static int Range(int min, int max) => random.Next(min, max);
+        public static int Range(int min, int max) => System.Random.Shared.Next(min, max);
     }
 
     // The engine's own part, which Unity has no call for: whoever plays the engine runs the frames and quits.
