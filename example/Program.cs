@@ -35,7 +35,7 @@ PickupHolder Place(string name, Vector3 position, EmittingType emittingCondition
 PickupHolder spawner = Place("spawner", new Vector3(2, 0, 1), EmittingType.byTimer, coin, coin, coin);
 spawner.timer = 1;
 spawner.justOnePerEvent = true;
-PickupHolder chest = Place("chest", new Vector3(-3, 0, 0), EmittingType.onCollision, coin);
+PickupHolder chest = Place("chest", new Vector3(-2, 0, 0), EmittingType.onCollision, coin);
 PickupHolder crate = Place("crate", new Vector3(3, 0, -1), EmittingType.onDestruction, coin);
 crate.wreck = new GameObject("wreck");
 

@@ -7,13 +7,13 @@ public class SimpleAnimator : MonoBehaviour
     public bool cycled;
     public Movement[] movements;
     private int cycle;
-    private int currentMovement;
+    private int currentMovement = -1;
 
     // Use this for initialization
     void Start()
     {
         // movements needs at least one entry, because Start and Update index it directly.
-        ChangeMovement(currentMovement);
+        ChangeMovement(0);
     }
 
     // Update is called once per frame

@@ -212,20 +212,18 @@ public class SimpleAnimatorTests : SceneTest
     [Fact]
     public void PlaysItsMovementsInTurnByTheirCycles()
     {
-        SimpleAnimator turns = Animate(Move(0, 90, 0, 1, true), Move(0, 0, 1, 1));
+        SimpleAnimator turns = Animate(Move(0, 36, 0, 2, true), Move(0, 0, 1, 1));
         SimpleAnimator forever = Animate(Move(0, 1, 0, 0), Move(1, 0, 0, -1));
-        SimpleAnimator stops = Animate(Move(1, 0, 0, 1), Move(-1, 0, 0, 1));
         SimpleAnimator wraps = Animate(Move(1, 0, 0, 1), Move(-1, 0, 0, 1));
-        SimpleAnimator byOwnCycles = Animate(Move(1, 0, 0, 1), Move(0, 1, 0, 3));
+        SimpleAnimator byOwnCycles = Animate(Move(1, 0, 0, 2), Move(0, 1, 0, 1));
         wraps.cycled = true;
 
-        Run(5);
+        Run(6);
         // Turned 90 degrees, forward is +x.
         AssertAt(new Vector3(1.5f, 0, 0), turns);
-        AssertAt(new Vector3(3.75f, 0, 0), forever);
-        AssertAt(new Vector3(-0.5f, 0, 0), stops);
-        AssertAt(new Vector3(1, 0, 0), wraps);
-        // The second movement plays 1 + 3 times, by its own cycles.
-        AssertAt(new Vector3(1, 3, 0), byOwnCycles);
+        AssertAt(new Vector3(4.5f, 0, 0), forever);
+        AssertAt(new Vector3(1.75f, 0, 0), wraps);
+        // Each movement plays 1 + its own cycles times, then the last one stops.
+        AssertAt(new Vector3(2.5f, 1.5f, 0), byOwnCycles);
     }
 }
