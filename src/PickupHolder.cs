@@ -77,7 +77,10 @@ public class PickupHolder : MonoBehaviour
                 else
                 {
                     for (int i = 0; i < pickups.Length; i++)
+                    {
                         instantiatedPickup = (GameObject)Object.Instantiate(pickups[i].gameObject, transform.position + positionShift, transform.rotation);
+                        if (target) ((Pickup)instantiatedPickup.GetComponent(typeof(Pickup))).target = target;
+                    }
 
                     isEmpty = true;
                 }

@@ -178,11 +178,11 @@ public class PickupHolderTests : SceneTest
     public void EmitsInOrderAllAtOnceOrAtRandomAtTheShiftedPositionWithTheTarget()
     {
         PickupHolder inOrder = Holder(EmittingType.onCollision, "a", "b", "c");
+        PickupHolder allAtOnce = Holder(EmittingType.onCollision, "d", "e");
         inOrder.justOnePerEvent = true;
-        inOrder.target = inOrder.gameObject;
+        inOrder.target = allAtOnce.target = inOrder.gameObject;
         inOrder.transform.position = new Vector3(1, 2, 3);
         inOrder.positionShift = new Vector3(0, 1, 0);
-        PickupHolder allAtOnce = Holder(EmittingType.onCollision, "d", "e");
         PickupHolder random = Holder(EmittingType.onCollision, "f", "f");
         random.randomEmittingOrder = true;
 
@@ -190,9 +190,8 @@ public class PickupHolderTests : SceneTest
             holder.Open();
 
         Assert.Equal("holder holder holder a d e f b f c", Names());
-        Pickup last = (Pickup)Engine.scene[9].GetComponent(typeof(Pickup));
-        AssertAt(new Vector3(1, 3, 3), last);
-        Assert.Same(inOrder.gameObject, last.target);
+        AssertAt(new Vector3(1, 3, 3), Engine.scene[9].GetComponent(typeof(Pickup)));
+        Assert.Equal(5, Engine.scene.Count(obj => ((Pickup)obj.GetComponent(typeof(Pickup)))?.target == inOrder.gameObject));
     }
 }
 
