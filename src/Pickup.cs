@@ -28,7 +28,7 @@ public class Pickup : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(autoCollect)
+        if(autoCollect && target)
         {//pickups projectiles gather on mainplayer position
             // Homing starts only inside activeDistance. With the defaults, a pickup within 1 unit
             // moves toward the target at 15 units per second.

@@ -53,12 +53,13 @@ public class PickupTests : SceneTest
         near.activeDistance = 3;
         near.speed = 4;
 
-        Engine.Frame(0.25f);
+        Object.Destroy(player);
+        Run(0.5f);
 
-        // near is 2.5 away and moves 1 toward the player.
+        // near is 2.5 away and moves 1 toward the player, then stays once it is gone.
         AssertAt(new Vector3(0, 0.9f, 1.2f), near);
         AssertAt(new Vector3(0, 0, 4), far);
-        Assert.False(((Pickup)Engine.scene[3].GetComponent(typeof(Pickup))).autoCollect);
+        Assert.False(((Pickup)Engine.scene[2].GetComponent(typeof(Pickup))).autoCollect);
     }
 
     [Fact]
