@@ -29,7 +29,7 @@ PickupHolder Place(string name, Vector3 position, EmittingType emittingCondition
     holder.emittingCondition = emittingCondition;
     holder.pickups = pickups;
     holder.target = player;
-    return (PickupHolder)Object.Instantiate(prefab, position, Quaternion.identity).GetComponent(typeof(PickupHolder));
+    return Object.Instantiate(prefab, position, Quaternion.identity).GetComponent<PickupHolder>();
 }
 
 PickupHolder spawner = Place("spawner", new Vector3(2, 0, 1), EmittingType.byTimer, coin, coin, coin);
@@ -41,7 +41,7 @@ crate.wreck = new GameObject("wreck");
 
 void Report(string what)
 {
-    System.Console.WriteLine($"{what} at {Time.time:F1}s, score {((Score)player.GetComponent(typeof(Score))).score}: "
+    System.Console.WriteLine($"{what} at {Time.time:F1}s, score {player.GetComponent<Score>().score}: "
         + string.Join(", ", Engine.scene.Select(obj => obj.name + " " + obj.transform.position)));
 }
 
@@ -49,9 +49,9 @@ void Run(float seconds)
 {
     for (int frame = 0; frame < seconds * 10; frame++)
     {
-        foreach (Pickup pickup in Engine.scene.Select(obj => obj.GetComponent(typeof(Pickup))).OfType<Pickup>())
+        foreach (Pickup pickup in Engine.scene.Select(obj => obj.GetComponent<Pickup>()).Where(pickup => pickup))
             if (Vector3.Distance(pickup.transform.position, player.transform.position) < 0.5f)
-                pickup.gameObject.SendMessage("OnTriggerEnter", player.GetComponent(typeof(Collider)));
+                pickup.gameObject.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
         Engine.Frame(0.1f);
     }
 }

@@ -68,7 +68,7 @@ public class PickupHolder : MonoBehaviour
                 {
                     // Sequential mode emits one pickup per call. With 3 pickups, calls emit
                     // indexes 0, 1 and 2, and the third call marks the holder empty.
-                    instantiatedPickup = (GameObject)Object.Instantiate(pickups[emitNextIndex].gameObject, transform.position + positionShift, transform.rotation);
+                    instantiatedPickup = Object.Instantiate(pickups[emitNextIndex], transform.position + positionShift, transform.rotation);
                     if (emitNextIndex < pickups.Length - 1)
                         emitNextIndex++;
                     else
@@ -78,8 +78,8 @@ public class PickupHolder : MonoBehaviour
                 {
                     for (int i = 0; i < pickups.Length; i++)
                     {
-                        instantiatedPickup = (GameObject)Object.Instantiate(pickups[i].gameObject, transform.position + positionShift, transform.rotation);
-                        if (target) ((Pickup)instantiatedPickup.GetComponent(typeof(Pickup))).target = target;
+                        instantiatedPickup = Object.Instantiate(pickups[i], transform.position + positionShift, transform.rotation);
+                        if (target) instantiatedPickup.GetComponent<Pickup>().target = target;
                     }
 
                     isEmpty = true;
@@ -93,11 +93,11 @@ public class PickupHolder : MonoBehaviour
                 //this auto check
                 if (emitNextIndex >= pickups.Length) emitNextIndex = pickups.Length - 1;
                 if (emitNextIndex < 0) emitNextIndex = 0;
-                instantiatedPickup = (GameObject)Object.Instantiate(pickups[emitNextIndex].gameObject, transform.position + positionShift, transform.rotation);
+                instantiatedPickup = Object.Instantiate(pickups[emitNextIndex], transform.position + positionShift, transform.rotation);
             }
             // When a target is set, every pickup prefab must carry a Pickup component.
             if (target)
-                ((Pickup)instantiatedPickup.GetComponent(typeof(Pickup))).target = target;
+                instantiatedPickup.GetComponent<Pickup>().target = target;
         }
     }
 

@@ -55,8 +55,6 @@ namespace UnityEngine
 
         public GameObject(string name) => this.name = name;
 
-        public GameObject gameObject => this;
-
         public T AddComponent<T>() where T : Component, new()
         {
             T component = new T { gameObject = this };
@@ -64,7 +62,7 @@ namespace UnityEngine
             return component;
         }
 
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
         // Calls the named method, private ones too, on each component, passing the value where it takes one.
         public void SendMessage(string methodName, object value)

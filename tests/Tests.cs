@@ -18,7 +18,7 @@ public abstract class SceneTest
     {
         GameObject prefab = new GameObject(name);
         prefab.AddComponent<T>();
-        return (T)Object.Instantiate(prefab, position, Quaternion.identity).GetComponent(typeof(T));
+        return Object.Instantiate(prefab, position, Quaternion.identity).GetComponent<T>();
     }
 
     protected static void Run(float seconds)
@@ -59,7 +59,7 @@ public class PickupTests : SceneTest
         // near is 2.5 away and moves 1 toward the player, then stays once it is gone.
         AssertAt(new Vector3(0, 0.9f, 1.2f), near);
         AssertAt(new Vector3(0, 0, 4), far);
-        Assert.False(((Pickup)Engine.scene[2].GetComponent(typeof(Pickup))).autoCollect);
+        Assert.False(Engine.scene[2].GetComponent<Pickup>().autoCollect);
     }
 
     [Fact]
@@ -191,8 +191,8 @@ public class PickupHolderTests : SceneTest
             holder.Open();
 
         Assert.Equal("holder holder holder a d e f b f c", Names());
-        AssertAt(new Vector3(1, 3, 3), Engine.scene[9].GetComponent(typeof(Pickup)));
-        Assert.Equal(5, Engine.scene.Count(obj => ((Pickup)obj.GetComponent(typeof(Pickup)))?.target == inOrder.gameObject));
+        AssertAt(new Vector3(1, 3, 3), Engine.scene[9].GetComponent<Pickup>());
+        Assert.Equal(5, Engine.scene.Count(obj => obj.GetComponent<Pickup>()?.target == inOrder.gameObject));
     }
 }
 
