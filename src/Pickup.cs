@@ -80,6 +80,4 @@ public class Pickup : MonoBehaviour
         if (wreck)//if theres an wreckage?
             Object.Instantiate(wreck, transform.position, transform.rotation);//realize that
     }
-
-    public virtual void Main() { }
 }

@@ -123,6 +123,4 @@ public class PickupHolder : MonoBehaviour
         if (emittingCondition == EmittingType.onCollision)
             EmittPickups();
     }
-
-    public virtual void Main() { }
 }

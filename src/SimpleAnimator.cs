@@ -68,6 +68,4 @@ public class SimpleAnimator : MonoBehaviour
         // For example, cycleTime 2 at Time.time 10 ends the step at 12.
         movements[currentMovement].endTime = Time.time + movements[currentMovement].cycleTime;
     }
-
-    public virtual void Main() { }
 }
